@@ -43,7 +43,8 @@ public class AdsManager : SingletonBehaviour<AdsManager> {
     }
 	
 	public void showAds(AdPoint point){
-		// Ads are skipped only while in game on level 0, the tutorial; menus always show them.
+		// Ads are skipped once removed, and while in game on level 0, the tutorial.
+		if(SingletonBehaviour<GameManager>.instance.removeAds) return;
 		if(!SingletonBehaviour<GameManager>.instance.inGame || SingletonBehaviour<GameManager>.instance.currentLevel != 0){
 			AdManager.Instance.showAd((int)point, null);
 		}else{

@@ -31,6 +31,7 @@ public class Timer : SingletonBehaviour<Timer>
     {
         Debug.Log("Timer.Awake");
         GameManager.OnGameStart += Reset;
+        GameManager.OnGameEnd += OnGameEnd;
         GUIController.instance.timer = this;
         // Reset runs here as well because the first OnGameStart may fire before this component
         // subscribes.
@@ -119,6 +120,7 @@ public class Timer : SingletonBehaviour<Timer>
     public void OnDestroy()
     {
         GameManager.OnGameStart -= Reset;
+        GameManager.OnGameEnd -= OnGameEnd;
 		Debug.Log ("Removing Timer.Reset on GameManager.OnGameStart");
     }
 }

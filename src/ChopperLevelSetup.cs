@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChopperLevelSetup : MonoBehaviour
+{
+	public ParkingArea.ParkingAreaTypes parkingAreaType;
+}
