@@ -214,10 +214,11 @@ public static class Scene
 			x[k].transform.position = at[k];
 			x[k].setup = new List<IntersectionSetup>();
 		}
-		Link(x[0], IntersectionSetup.IntersectionDirections.right, x[1], IntersectionSetup.IntersectionDirections.left, false);
-		Link(x[1], IntersectionSetup.IntersectionDirections.top, x[2], IntersectionSetup.IntersectionDirections.bottom, true);
-		Link(x[2], IntersectionSetup.IntersectionDirections.left, x[3], IntersectionSetup.IntersectionDirections.right, false);
-		Link(x[3], IntersectionSetup.IntersectionDirections.bottom, x[0], IntersectionSetup.IntersectionDirections.top, false);
+		// The game's directions (PlayerPosition, CreateBends): top +x, bottom -x, left +z, right -z.
+		Link(x[0], IntersectionSetup.IntersectionDirections.top, x[1], IntersectionSetup.IntersectionDirections.bottom, false);
+		Link(x[1], IntersectionSetup.IntersectionDirections.left, x[2], IntersectionSetup.IntersectionDirections.right, true);
+		Link(x[2], IntersectionSetup.IntersectionDirections.bottom, x[3], IntersectionSetup.IntersectionDirections.top, false);
+		Link(x[3], IntersectionSetup.IntersectionDirections.right, x[0], IntersectionSetup.IntersectionDirections.left, false);
 
 		Vector3[] cars = { new Vector3(-60, 0.2f, 20), new Vector3(-30, 0.2f, 80) };
 		for(int k = 0; k < 2; k++)

@@ -81,6 +81,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	public Timer timer;
 
 	private VoidDelegate backAction;
+	private VoidDelegate menuBackAction;
 
 	private bool adForContinue;
 
@@ -263,6 +264,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		DisableAll();
 		panelShop.SetActive(true);
 		AnimatePanel(panelShop);
+		menuBackAction = backAction;
 		backAction = LeaveShop;
 	}
 
@@ -275,6 +277,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		panelShop.SetActive(false);
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 
 	public void EnterSettings()
@@ -282,6 +285,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		DisableAll();
 		panelSettings.SetActive(true);
 		AnimatePanel(panelSettings);
+		menuBackAction = backAction;
 		backAction = LeaveSettings;
 	}
 
@@ -290,6 +294,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		DisableAll();
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 
 	public void EnterLevels()
@@ -353,7 +358,6 @@ public class GUIController : SingletonBehaviour<GUIController>
     /// </summary>
     public void SelectLevel()
     {
-        backAction = null;
         var selected = UICamera.selectedObject;
         int num = levels.IndexOf(levels.FirstOrDefault(i => i.parent == selected));
         // levelsUnlocked holds 1 for an unlocked level per car; any other value counts as locked.
@@ -362,6 +366,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 			Debug.Log("this.ShowUnlockLevel(num);");
             return;
         }
+        backAction = null;
         GameManager.instance.currentLevel = num;
         // In multiplayer the level is only stored, and nothing starts here.
         if (multiplayerGame)

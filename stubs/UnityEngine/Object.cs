@@ -167,9 +167,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>Calls the method after the delay in scaled time.</summary>
+		/// <summary>Calls the method after the delay in scaled time; on an inactive object nothing is scheduled.</summary>
 		public void Invoke(string methodName, float time)
 		{
+			if (!gameObject.activeInHierarchy)
+				return;
 			World.invokes.Add(new World.Invocation { owner = this, method = methodName, at = Time.time + time });
 		}
 	}
