@@ -69,7 +69,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray())
 				foreach (Component c in go.components.ToArray())
-					if (c.started && ((Behaviour)c).enabled && go.activeInHierarchy && !c.destroyed)
+					if (c.started && Enabled(c) && go.activeInHierarchy && !c.destroyed)
 						Call(c, name);
 		}
 
@@ -83,6 +83,8 @@ namespace UnityEngine
 					}
 		}
 
+		static bool Enabled(Component c) { return c is Behaviour && ((Behaviour)c).enabled; }
+
 		/// <summary>Awake the first time, then OnEnable while it stays enabled and active.</summary>
 		internal static void Activate(Component c)
 		{
@@ -90,7 +92,7 @@ namespace UnityEngine
 				c.awoken = true;
 				Call(c, "Awake");
 			}
-			if (c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy)
+			if (Enabled(c) && c.gameObject.activeInHierarchy)
 				Call(c, "OnEnable");
 		}
 
@@ -102,7 +104,7 @@ namespace UnityEngine
 					continue;
 				else if (active)
 					Activate(c);
-				else if (c.awoken && c is Behaviour && ((Behaviour)c).enabled)
+				else if (c.awoken && Enabled(c))
 					Call(c, "OnDisable");
 			foreach (Transform child in go.transform)
 				if (child.gameObject.activeSelf)
@@ -131,7 +133,7 @@ namespace UnityEngine
 
 		static void Kill(Component c)
 		{
-			if (c.awoken && c is Behaviour && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy)
+			if (c.awoken && Enabled(c) && c.gameObject.activeInHierarchy)
 				Call(c, "OnDisable");
 			if (c.awoken)
 				Call(c, "OnDestroy");
