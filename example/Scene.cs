@@ -30,11 +30,6 @@ public static class Scene
 		built.Clear();
 		EngineHost.AddLayer("Obstacle", ObstacleLayer);
 
-		GameObject cam = Go("Main Camera", null, new Vector3(0, 5, -12));
-		cam.tag = "MainCamera";
-		Camera camera = cam.AddComponent<Camera>();
-		cam.AddComponent<CamSmoothFollow>();
-
 		// The prefabs are assets, not scene objects: they outlive a scene load.
 		prefabs = Go("Prefabs", null).transform;
 		prefabs.gameObject.SetActive(false);
@@ -47,6 +42,12 @@ public static class Scene
 		gm.gameLevels = Enumerable.Range(0, Levels).Select(i => Level(i, type)).ToArray();
 
 		VehicleManager vm = Add<VehicleManager>("VehicleManager", null);
+		// The main camera sits under the VehicleManager that takes it, so it is kept with it; a later
+		// copy removes itself with its camera.
+		GameObject cam = Go("Main Camera", vm.transform, new Vector3(0, 5, -12));
+		cam.tag = "MainCamera";
+		Camera camera = cam.AddComponent<Camera>();
+		cam.AddComponent<CamSmoothFollow>();
 		vm.vehicleType = type;
 		vm.vehiclePrefabs = new[] { Vehicle(type, 0), Vehicle(type, 1) };
 		Add<AdsManager>("AdsManager", null);

@@ -190,12 +190,20 @@ public class MenuTests : GameTest
 		Game.UnlockMode(Modes.kids);
 		ShopController.instance.ConsumeProduct(PluginsConfiguration.ShopItems.removeAds);
 		ShopController.instance.ConsumeProduct(PluginsConfiguration.ShopItems.protection);
-		// The game manager wakes again: all it holds now comes from PlayerPrefs.
-		Game.SendMessage("Awake");
+		// The game scene loads again: its new game manager holds only what PlayerPrefs kept.
+		Run("load 1", "frames 2");
 		Assert.Equal(new[] { 3, 3, 1 }, new[] { Game.levelStars[0][1], Game.levelScores[0][1], Game.levelsUnlocked[0][2] });
 		Assert.True(time > 0);
 		Assert.Equal(time, Game.levelTimes[0][1]);
 		Assert.True(Game.removeAds && Game.IsModeUnlocked(Modes.kids));
 		Assert.Equal(5, Game.crashProtectionsFromMode);
+		// The reloaded scene plays as the first: a slower win keeps the saved best time.
+		Run("tap Car 0", "tap Level 01", "frames 60");
+		Assert.Equal("00/03", Find("Label - checkpoints").GetComponent<UILabel>().text);
+		Run("touch 0 1100 600", "frames 205", "touch 0 1100 100", "frames 50", "lift 0", "frames 120");
+		Assert.True(Game.win && Shown("panelSummary"));
+		Assert.Equal(time, Game.levelTimes[0][1]);
+		Assert.Equal("00:" + ((int)time).ToString("00"), Find("Label - best time").GetComponent<UILabel>().text);
+		Assert.NotEqual(Find("Label - best time").GetComponent<UILabel>().text, Find("Label - time").GetComponent<UILabel>().text);
 	}
 }
