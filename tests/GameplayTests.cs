@@ -207,26 +207,4 @@ public class GameplayTests : GameTest
 		Assert.Equal(-1, Car.gearInput);
 		Assert.True(Speed < -0.5f);
 	}
-
-	[Fact]
-	public void WithReverseRequiresStopTheGearChangesOnlyWithPedalsReleased()
-	{
-		Play();
-		CarMain.instance.reverseRequiresStop = true;
-		Run("frames 1");
-		Assert.Equal(0, Car.gearInput);
-		Run("touch 0 1100 600", "frames 20");
-		Assert.Equal(1, Car.gearInput);
-		Run("touch 0 1100 100", "frames 40");
-		Assert.Equal(0, Speed, 1);
-		Assert.Equal(1, Car.gearInput);
-		Run("lift 0", "frames 2");
-		Assert.Equal(0, Car.gearInput);
-		Run("touch 0 1100 100", "frames 20");
-		Assert.Equal(-1, Car.gearInput);
-		Assert.True(Speed < -2);
-		Run("touch 0 1100 600", "frames 3");
-		Assert.Equal(1, Car.brakeInput);
-		Assert.Equal(0, Car.motorInput);
-	}
 }

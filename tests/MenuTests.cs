@@ -106,7 +106,7 @@ public class MenuTests : GameTest
 		Start();
 		Run("send GUI EnterShop");
 		Assert.True(Shown("panelShop"));
-		Run("send Shop modeAll BuyProduct", "send Shop unlockLevel BuyProduct", "send GUI RestorePruchases");
+		Run("send Shop modeAll BuyProduct", "send Shop unlockLevel BuyProduct");
 		Assert.False(Game.removeAds || Game.IsModeUnlocked(Modes.fun));
 		Assert.Equal(0, Game.levelsUnlocked[0][2]);
 		Run("send GUI LeaveShop");

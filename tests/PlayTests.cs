@@ -92,7 +92,7 @@ public class PlayTests : GameTest
 	public void ThePlaneFliesByLeverAndStickAndAfterACrashAContinuePutsItBackBeforeTheLastCheckpoint()
 	{
 		Start(Types.planes);
-		Game.crashProtectionBought = true;
+		Game.selectedMode = Modes.fun;
 		Run("tap Car 0", "tap Level 01", "touch 0 1100 360", "frames 60");
 		PlaneControl plane = Vehicle.GetComponent<PlaneControl>();
 		Assert.InRange(plane.throtle, 15, 29);
@@ -223,18 +223,15 @@ public class PlayTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(Modes.baby, false, "UseContinue1", true, 0)]
-	[InlineData(Modes.kids, false, "UseContinue1", true, 20)]
-	[InlineData(Modes.fun, false, "UseContinue1", true, 14)]
-	[InlineData(Modes.normal, true, "UseContinue1", true, 0)]
-	[InlineData(Modes.normal, false, "UseContinue1", false, 0)]
-	[InlineData(Modes.normal, true, "UseContinue", false, 0)]
-	[InlineData(Modes.fun, false, "CancelContinue", false, 15)]
-	public void TheContinueOfferResumesOrEndsTheGame(Modes mode, bool bought, string method, bool resumes, int protectionsLeft)
+	[InlineData(Modes.kids, "UseContinue1", true, 20)]
+	[InlineData(Modes.fun, "UseContinue1", true, 14)]
+	[InlineData(Modes.normal, "UseContinue1", false, 0)]
+	[InlineData(Modes.normal, "UseContinue", false, 0)]
+	[InlineData(Modes.fun, "CancelContinue", false, 15)]
+	public void TheContinueOfferResumesOrEndsTheGame(Modes mode, string method, bool resumes, int protectionsLeft)
 	{
 		Start();
 		Game.selectedMode = mode;
-		Game.crashProtectionBought = bought;
 		Run("tap Car 0", "tap Level 01", "frames 1");
 		Game.ShowContinue(false);
 		Assert.Equal(0, Time.timeScale);
@@ -249,7 +246,7 @@ public class PlayTests : GameTest
 	{
 		Start(Types.planes);
 		Game.UnlockAllLevels();
-		Game.crashProtectionBought = true;
+		Game.selectedMode = Modes.fun;
 		Find("Level root 2").GetComponent<PlaneLevelSetup>().fuelTime = 1;
 		Run("tap Car 0", "tap Level 02");
 		PlaneControl plane = Vehicle.GetComponent<PlaneControl>();

@@ -40,8 +40,7 @@ namespace UnityEngine
 		public float pitch = 1;
 		public bool loop;
 
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public void Play() {}
 	}
 
 	public class ParticleSystem : Component

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static void RegisterScene(int index, Action build) { World.scenes[index] = build; }
 		public static void Frame(float seconds) { World.Frame(seconds); }
 		public static void PressKey(KeyCode key) { Input.pressed.Add(key); }
-		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void Tilt(Vector3 acceleration) { Input.acceleration = acceleration; }
 		public static void AddLayer(string name, int layer) { LayerMask.layers[name] = layer; }
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 		internal static Dictionary<int, Vector2> fingers = new Dictionary<int, Vector2>(), last = new Dictionary<int, Vector2>();
 
 		public static Touch[] touches { get; private set; } = new Touch[0];
-		public static int touchCount { get { return touches.Length; } }
 		public static Vector3 acceleration { get; internal set; }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -139,7 +137,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(int index)
 		{
 			World.pendingScene = index;
-			return World.pendingLoad = new AsyncOperation();
+			return new AsyncOperation();
 		}
 	}
 
@@ -167,12 +165,11 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static float GetFloat(string key, float defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static void DeleteAll() { values.Clear(); }
 	}
 
 	public static class Resources
 	{
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
 
 	public static class LayerMask
@@ -204,10 +201,7 @@ namespace UnityEngine
 
 	public class WaitForEndOfFrame : YieldInstruction {}
 
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; }
-	}
+	public class AsyncOperation : YieldInstruction {}
 
 	public class Coroutine : YieldInstruction
 	{
@@ -216,7 +210,6 @@ namespace UnityEngine
 		internal object wait;
 		internal float until;
 		internal int frame;
-		internal bool done;
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return World.Instantiate((GameObject)original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return World.Instantiate((GameObject)original, position, rotation); }
 
 		public static void Destroy(Object obj, float t = 0) { World.destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
@@ -49,8 +48,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; private set; }
-
-		public GameObject() : this("New Game Object") {}
 
 		public GameObject(string name)
 		{
@@ -135,7 +132,6 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
@@ -219,7 +215,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -239,7 +234,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal static Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 		internal static bool loading;
 		internal static int pendingScene = -1;
-		internal static AsyncOperation pendingLoad;
 		internal static int frame;
 		internal static float fixedClock;
 		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
@@ -206,7 +205,6 @@ namespace UnityEngine
 		{
 			c.frame = frame;
 			if (!c.routine.MoveNext()) {
-				c.done = true;
 				routines.Remove(c);
 				return;
 			}
@@ -231,10 +229,6 @@ namespace UnityEngine
 					ready = false;
 				else if (c.wait is WaitForSeconds)
 					ready = Time.time >= c.until;
-				else if (c.wait is Coroutine)
-					ready = ((Coroutine)c.wait).done;
-				else if (c.wait is AsyncOperation)
-					ready = ((AsyncOperation)c.wait).isDone;
 				else
 					ready = c.frame < frame;
 				if (ready)
@@ -269,7 +263,6 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 					if (!c.awoken && !go.destroyed && go.activeInHierarchy)
 						Activate(c);
-			pendingLoad.isDone = true;
 		}
 
 		internal static void Frame(float seconds)
