@@ -77,7 +77,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static Dictionary<int, Vector2> fingers = new Dictionary<int, Vector2>(), last = new Dictionary<int, Vector2>();
 
 		public static Touch[] touches { get; private set; } = new Touch[0];
@@ -85,11 +84,8 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
-		public static float GetAxis(string axisName)
-		{
-			float value;
-			return axes.TryGetValue(axisName, out value) ? value : 0;
-		}
+		/// <summary>The device has no keyboard or joystick axes.</summary>
+		public static float GetAxis(string axisName) { return 0; }
 
 		/// <summary>Each finger's phase, from where it was the frame before; a lifted finger ends once.</summary>
 		internal static void BeginFrame()
@@ -112,7 +108,6 @@ namespace UnityEngine
 		{
 			pressed.Clear();
 			down.Clear();
-			axes.Clear();
 			fingers.Clear();
 			last.Clear();
 			touches = new Touch[0];
