@@ -202,12 +202,13 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// Road traffic: four intersections linked both ways (B-C a bend), two AI cars on the roads.
+	/// Road traffic: four intersections linked both ways in a loop (B-C a bend with equal legs, wide
+	/// enough for the cars' own speed), two AI cars on the roads.
 	/// </summary>
 	static void Traffic(Transform level)
 	{
 		IntersectionsController roads = Add<IntersectionsController>("Traffic", level);
-		Vector3[] at = { new Vector3(-60, 0, 20), new Vector3(-20, 0, 20), new Vector3(-30, 0, 80), new Vector3(-60, 0, 80) };
+		Vector3[] at = { new Vector3(-110, 0, 20), new Vector3(-20, 0, 20), new Vector3(-80, 0, 80), new Vector3(-110, 0, 80) };
 		var x = new Intersection[4];
 		for(int k = 0; k < 4; k++)
 		{
@@ -221,21 +222,24 @@ public static class Scene
 		Link(x[2], IntersectionSetup.IntersectionDirections.bottom, x[3], IntersectionSetup.IntersectionDirections.top, false);
 		Link(x[3], IntersectionSetup.IntersectionDirections.right, x[0], IntersectionSetup.IntersectionDirections.left, false);
 
-		Vector3[] cars = { new Vector3(-60, 0.2f, 20), new Vector3(-30, 0.2f, 80) };
+		Vector3[] cars = { new Vector3(-110, 0.2f, 20), new Vector3(-80, 0.2f, 80) };
 		for(int k = 0; k < 2; k++)
 		{
 			GameObject car = Go("Traffic car " + (k + 1), level, cars[k]);
-			car.transform.rotation = Quaternion.Euler(0, k == 0 ? 90 : 270, 0);
 			car.tag = "TrafficCar";
 			Rigidbody body = car.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			body.useGravity = false;
-			BoxCollider ahead = car.AddComponent<BoxCollider>();
-			ahead.isTrigger = true;
-			ahead.center = new Vector3(0, 0.8f, 3);
-			ahead.size = new Vector3(2, 1.6f, 8);
+			// The tagged root holds the car's body; the untagged sensor ahead is the trigger, so only
+			// the car it belongs to reacts to what enters it.
+			BoxCollider shape = car.AddComponent<BoxCollider>();
+			shape.center = new Vector3(0, 0.8f, 0);
+			shape.size = new Vector3(2, 1.6f, 4);
+			Box("Sensor", car.transform, new Vector3(0, 0.8f, 3), new Vector3(2, 1.6f, 8), true);
 			car.AddComponent<CarAI>();
 			Go("Wheel", car.transform, new Vector3(0, 0.3f, 1.2f)).AddComponent<CarAIWheel>();
+			// Turned once its parts are in place, so they sit straight on it.
+			car.transform.rotation = Quaternion.Euler(0, k == 0 ? 90 : 270, 0);
 		}
 	}
 

@@ -41,6 +41,7 @@ public class CarAI : MonoBehaviour
 	void Start ()
 	{
 		lastIntersection = SingletonBehaviour<IntersectionsController>.instance.NearestIntersection (transform.position);
+		targetPosition = lastIntersection.position;
 		currentIntersection = SingletonBehaviour<IntersectionsController>.instance.NextRandomIntersection (null, lastIntersection, OnBend);
 
 		CalculateOffest ();
@@ -74,15 +75,17 @@ public class CarAI : MonoBehaviour
 				}
 					
 				// The cross product is vertical; its sign against transform.up tells which side of
-				// the line the car is on.
+				// the line the car is on, and crossed by the line's direction it gives the level push
+				// from the car back to the line.
 				distanceVec = DistanceFromLine (lastIntersection.position, currentIntersection.position, transform.position);
+				Vector3 toLine = Vector3.Cross ((currentIntersection.position - lastIntersection.position).normalized, distanceVec);
 				Debug.DrawLine (lastIntersection.position + Vector3.up , currentIntersection.position + Vector3.up , Color.black);
 				if (Vector3.Dot (distanceVec, transform.up) < 0) {
 					// The vector is right
-					alignementOffset = -distanceVec;
+					alignementOffset = toLine;
 				} else if (distanceVec.magnitude <= 1) {
 					// If the vector is close to the line
-					alignementOffset = -distanceVec;
+					alignementOffset = toLine;
 				} else {
 					alignementOffset = Vector3.zero;
 				}
@@ -135,8 +138,9 @@ public class CarAI : MonoBehaviour
 		}
 
 		CalculateOffest ();
-		// Slerp at 3 per second smooths heading changes; y is zeroed so cars stay flat.
-		targetVelocity = Vector3.Slerp (targetVelocity, (targetPosition - transform.position + offset).normalized + alignementOffset, Time.deltaTime * 3f);
+		// Slerp at 3 per second smooths heading changes toward a unit heading, so the car moves at
+		// up to currentSpeed; y is zeroed so cars stay flat.
+		targetVelocity = Vector3.Slerp (targetVelocity, ((targetPosition - transform.position + offset).normalized + alignementOffset).normalized, Time.deltaTime * 3f);
 		targetVelocity.y = 0;
 
 		targetRotation = Quaternion.LookRotation (targetVelocity);

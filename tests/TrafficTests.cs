@@ -8,38 +8,90 @@ public class TrafficTests : GameTest
 	Intersection[] x;
 	static IntersectionsController Roads { get { return IntersectionsController.instance; } }
 
-	void Traffic()
+	void Traffic(int wait = 0)
 	{
 		Start();
 		Game.UnlockAllLevels();
-		Run("tap Car 0", "tap Level 02", "frames 5");
+		Run("tap Car 0", "frames " + wait, "tap Level 02", "frames 5");
 		x = "ABCD".Select(c => Get<Intersection>("Intersection " + c)).ToArray();
 	}
 
-	[Fact]
-	public void TrafficCarsDriveThroughTheBendSlowDownAndWaitForThePlayer()
+	// The distance on the ground to the nearest road: a straight link or a bend's curve.
+	float OffRoad(Vector3 p)
 	{
-		Traffic();
+		var roads = x.SelectMany(i => i.setup.Where(s => !s.bend).Select(s => new[] { i.position, s.intersection.position }))
+			.Concat(Roads.bends.Values.SelectMany(b => b.Skip(1).Select((q, i) => new[] { b[i], q })));
+		return roads.Min(r => {
+			Vector3 along = r[1] - r[0], off = r[0] + along * Mathf.Clamp01(Vector3.Dot(p - r[0], along) / along.sqrMagnitude) - p;
+			off.y = 0;
+			return off.magnitude;
+		});
+	}
+
+	[Fact]
+	public void TrafficCarsWaitForThePlayerAndTheCarBehindWaitsToo()
+	{
+		// Both cars go round the loop the same way, the second one behind the first.
+		Traffic(2);
 		CarAI first = Get<CarAI>("Traffic car 1"), second = Get<CarAI>("Traffic car 2");
 		Transform wheel = first.transform.Find("Wheel"), player = VehicleManager.instance.currentVehicle.transform;
 		Quaternion turned = wheel.localRotation;
 		Run("frames 10");
 		player.position = first.transform.position + first.transform.forward * 6;
-		Run("frames 30");
-		Assert.True(first.currentSpeed < 1);
-		Assert.InRange(second.currentSpeed, 12, 17);
+		Run("frames 600");
+		Assert.True(first.currentSpeed < 1 && second.currentSpeed < 1);
+		Assert.InRange(Vector3.Distance(first.transform.position, second.transform.position), 5, 10);
 		player.position = Vector3.zero;
 		Run("frames 30");
 		Assert.True(first.currentSpeed > 5);
 		Assert.NotEqual(turned, wheel.localRotation);
-		float nearBend = float.MaxValue;
-		for(int i = 0; i < 60; i++)
+	}
+
+	// Waits 0 and 7 send the cars round the loop in opposite directions, 1 and 2 the same way; each
+	// car goes each way in two of them.
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	[InlineData(7)]
+	public void TrafficCarsKeepToTheirRoadsAtUpToSpeedAndGoRoundThroughTheBend(int wait)
+	{
+		Traffic(wait);
+		CarAI[] cars = { Get<CarAI>("Traffic car 1"), Get<CarAI>("Traffic car 2") };
+		Vector3[] marks = x.Select(i => i.position).Concat(new[] { Roads.bends[1][3] }).ToArray();
+		var nearest = cars.Select(c => marks.Select(m => float.MaxValue).ToArray()).ToArray();
+		for(int i = 0; i < 120; i++)
 		{
+			Vector3[] before = cars.Select(c => c.transform.position).ToArray();
 			Run("frames 10");
-			nearBend = Mathf.Min(nearBend, Vector3.Distance(Roads.bends[1][3], second.transform.position));
-			Assert.Equal(0.2f, second.transform.position.y, 3);
+			for(int k = 0; k < 2; k++)
+			{
+				Vector3 p = cars[k].transform.position;
+				Assert.True(OffRoad(p) < 6, cars[k].name + " off the road at " + p);
+				Assert.True(Vector3.Distance(before[k], p) < cars[k].speed * 0.37f, cars[k].name + " too fast at " + p);
+				Assert.Equal(0.2f, p.y, 3);
+				// Each car starts at full speed on an intersection; from there on it slows near them.
+				if(i > 0 && x.Any(n => Vector3.Distance(n.position, p) < 5))
+					Assert.True(cars[k].currentSpeed < cars[k].speed * 0.9f, cars[k].name + " not slowed at " + p);
+				for(int m = 0; m < marks.Length; m++)
+					nearest[k][m] = Mathf.Min(nearest[k][m], Vector3.Distance(marks[m], p));
+			}
 		}
-		Assert.True(nearBend < 3, "bend missed by " + nearBend);
+		foreach(float[] car in nearest)
+			Assert.All(car, d => Assert.True(d < 5, "missed a mark by " + d));
+	}
+
+	[Fact]
+	public void ACarStartingIntoTheBendTakesItsLaneAtOnce()
+	{
+		// Car 2 starts on C into the bend to B, which leaves C eastwards: its lane is south of C.
+		Traffic(1);
+		Transform car = Find("Traffic car 2").transform;
+		for(int i = 0; i < 15; i++)
+		{
+			Run("frames 2");
+			Assert.True(car.position.z < 80, "left C northwards to " + car.position);
+		}
 	}
 
 	[Fact]
@@ -95,7 +147,7 @@ public class TrafficTests : GameTest
 		player.position = new Vector3(-45, 0, 20);
 		player.rotation = Quaternion.Euler(0, 90, 0);
 		Assert.Equal(new[] { x[1], x[0] }, Roads.PlayerPosition(player));
-		player.position = new Vector3(-60, 0, 70);
+		player.position = new Vector3(-110, 0, 70);
 		player.rotation = Quaternion.identity;
 		Assert.Equal(new[] { x[3], x[0] }, Roads.PlayerPosition(player));
 	}
