@@ -141,7 +141,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>A copy with its children and components, references into the copied tree pointing at the copies.</summary>
-		internal static GameObject Instantiate(GameObject original, Vector3? position, Quaternion? rotation)
+		internal static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
 		{
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = Copy(original, null, map);
@@ -151,8 +151,8 @@ namespace UnityEngine
 						if (f.IsPublic || t.Assembly == typeof(World).Assembly)
 							f.SetValue(pair.Value, Remap(f.GetValue(pair.Key), map));
 			copy.name = original.name + "(Clone)";
-			copy.transform.position = position ?? original.transform.position;
-			copy.transform.rotation = rotation ?? original.transform.rotation;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			copy.transform.localScale = original.transform.lossyScale;
 			if (!loading && copy.activeSelf)
 				ActivateTree(copy, true);
