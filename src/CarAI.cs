@@ -76,7 +76,7 @@ public class CarAI : MonoBehaviour
 					
 				// The cross product is vertical; its sign against transform.up tells which side of
 				// the line the car is on, and crossed by the line's direction it gives the level push
-				// from the car back to the line.
+				// from the car back to the line. Both pushes below are towards the car's own side.
 				distanceVec = DistanceFromLine (lastIntersection.position, currentIntersection.position, transform.position);
 				Vector3 toLine = Vector3.Cross ((currentIntersection.position - lastIntersection.position).normalized, distanceVec);
 				Debug.DrawLine (lastIntersection.position + Vector3.up , currentIntersection.position + Vector3.up , Color.black);
@@ -84,8 +84,8 @@ public class CarAI : MonoBehaviour
 					// The vector is right
 					alignementOffset = toLine;
 				} else if (distanceVec.magnitude <= 1) {
-					// If the vector is close to the line
-					alignementOffset = toLine;
+					// If the vector is close to the line, on the car's own side: away from the line
+					alignementOffset = -toLine;
 				} else {
 					alignementOffset = Vector3.zero;
 				}

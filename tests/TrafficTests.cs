@@ -16,16 +16,17 @@ public class TrafficTests : GameTest
 		x = "ABCD".Select(c => Get<Intersection>("Intersection " + c)).ToArray();
 	}
 
-	// The distance on the ground to the nearest road: a straight link or a bend's curve.
-	float OffRoad(Vector3 p)
+	// The way on the ground from the nearest road, a straight link or (with bends) a bend's curve,
+	// to the point.
+	Vector3 OffRoad(Vector3 p, bool bends = true)
 	{
 		var roads = x.SelectMany(i => i.setup.Where(s => !s.bend).Select(s => new[] { i.position, s.intersection.position }))
-			.Concat(Roads.bends.Values.SelectMany(b => b.Skip(1).Select((q, i) => new[] { b[i], q })));
-		return roads.Min(r => {
-			Vector3 along = r[1] - r[0], off = r[0] + along * Mathf.Clamp01(Vector3.Dot(p - r[0], along) / along.sqrMagnitude) - p;
+			.Concat(Roads.bends.Values.Where(b => bends).SelectMany(b => b.Skip(1).Select((q, i) => new[] { b[i], q })));
+		return roads.Select(r => {
+			Vector3 along = r[1] - r[0], off = p - r[0] - along * Mathf.Clamp01(Vector3.Dot(p - r[0], along) / along.sqrMagnitude);
 			off.y = 0;
-			return off.magnitude;
-		});
+			return off;
+		}).OrderBy(off => off.magnitude).First();
 	}
 
 	[Fact]
@@ -54,7 +55,7 @@ public class TrafficTests : GameTest
 	[InlineData(1)]
 	[InlineData(2)]
 	[InlineData(7)]
-	public void TrafficCarsKeepToTheirRoadsAtUpToSpeedAndGoRoundThroughTheBend(int wait)
+	public void TrafficCarsKeepToTheirLanesAtUpToSpeedAndGoRoundThroughTheBend(int wait)
 	{
 		Traffic(wait);
 		CarAI[] cars = { Get<CarAI>("Traffic car 1"), Get<CarAI>("Traffic car 2") };
@@ -67,7 +68,11 @@ public class TrafficTests : GameTest
 			for(int k = 0; k < 2; k++)
 			{
 				Vector3 p = cars[k].transform.position;
-				Assert.True(OffRoad(p) < 6, cars[k].name + " off the road at " + p);
+				Assert.True(OffRoad(p).magnitude < 6, cars[k].name + " off the road at " + p);
+				// On the straights, away from the intersections, each car keeps right of the road's middle.
+				Vector3 off = OffRoad(p, false);
+				if(off.magnitude < 6 && x.All(n => Vector3.Distance(n.position, p) > 15))
+					Assert.True(Vector3.Dot(off, Vector3.Cross(Vector3.up, cars[k].transform.forward)) > 0.5f, cars[k].name + " not in its lane at " + p);
 				Assert.True(Vector3.Distance(before[k], p) < cars[k].speed * 0.37f, cars[k].name + " too fast at " + p);
 				Assert.Equal(0.2f, p.y, 3);
 				// Each car starts at full speed on an intersection; from there on it slows near them.
