@@ -158,7 +158,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			return;
 		gameEnded = true;
 		this.win = win;
-		if (win) {
+		// Level 0, the tutorial, keeps no result: a car's stars count the ten levels after it (N/30).
+		if (win && currentLevel > 0) {
 			Timer timer = GUIController.instance.timer;
 			int car = selectedCar;
 			int level = currentLevel;

@@ -95,6 +95,7 @@ public class GameplayTests : GameTest
 		Run("send panelTutorial EndTutorial");
 		Assert.True(Shown("panelChooseRide"));
 		Assert.False(Game.inGame);
+		Assert.Equal("0/30", Find("Car 0").transform.Find("Label - stars").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
