@@ -34,11 +34,26 @@ public class BaseVehicle : MonoBehaviour {
 		rigidbody.angularVelocity = Vector3.zero;
 	}
 
-	// The car has no trigger handler of its own: it takes checkpoints here, as BoatControl does.
+	// The car has no trigger or crash handler of its own: it takes checkpoints here, and an obstacle
+	// offers the continue, as BoatControl does.
 	void OnTriggerEnter (Collider other) {
 		if (other.tag == TagManager.checkpoint) {
 			if (SingletonBehaviour<ParkingArea>.instance.TryToCheckPoint(other.transform))
 				other.gameObject.SetActive(false);
 		}
+	}
+
+	void OnCollisionEnter (Collision collision) {
+		if (collision.gameObject.layer != TagManager.obstacleLayer)
+			return;
+		CollisionRespawn respawn = collision.gameObject.GetComponent<CollisionRespawn>();
+		if (respawn != null) {
+			respawnAfterContinue = true;
+			respawnPlace = respawn.respawnType;
+		}
+		if (!SingletonBehaviour<GameManager>.instance.settings.muteFX)
+			crashSound.Play();
+		if (SingletonBehaviour<GameManager>.instance.selectedMode != GameManager.GameModes.baby)
+			SingletonBehaviour<GameManager>.instance.ShowContinue(false);
 	}
 }

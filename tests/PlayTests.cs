@@ -233,12 +233,16 @@ public class PlayTests : GameTest
 		Start();
 		Game.selectedMode = mode;
 		Run("tap Car 0", "tap Level 01", "frames 1");
-		Game.ShowContinue(false);
+		// The car hits the obstacle (x = 15, z = 38..42), whose continue puts it back at the spawn area.
+		Put(new Vector3(15, 0, 32), new Vector3(0, 0, 10));
+		Run("frames 20");
 		Assert.Equal(0, Time.timeScale);
 		Run("send GUI " + method, "frames 1");
 		Assert.Equal(resumes, Shown("panelGame"));
 		Assert.Equal(!resumes, Shown("panelSummaryFailed"));
 		Assert.Equal(protectionsLeft, Game.crashProtectionsFromMode);
+		if(resumes)
+			Assert.True(Vector3.Distance(Find("Spawn area").transform.position, Vehicle.transform.position) < 1);
 	}
 
 	[Fact]
