@@ -93,6 +93,8 @@ public class PlaneControl : BaseVehicle {
 		SetStartThrotle(throtle);
 		currentFuelTime = fuelTime;
 		lastThrotle = throtle;
+		// FixedUpdate may steer before the first Update sets the heading point: straight ahead.
+		virtualHeadingPoint = transform.position + transform.forward * 30;
 	}
 
 	public void SetStartThrotle(float startThrotle){

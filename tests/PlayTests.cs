@@ -113,6 +113,17 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void APlaneLeftAloneFliesStraightWhateverStepsRunBeforeItsFirstUpdate()
+	{
+		for(int wait = 0; wait < 3; wait++)
+		{
+			Start(Types.planes);
+			Run("frames " + wait, "tap Car 0", "tap Level 01", "frames 30");
+			Assert.True(Mathf.Abs(Vehicle.transform.position.x) < 0.5f, "off course at " + Vehicle.transform.position);
+		}
+	}
+
+	[Fact]
 	public void CheckpointsCountHideWithTheirMarkersAndTheLastOpensParking()
 	{
 		Start();
