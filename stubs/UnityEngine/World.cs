@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -25,6 +26,8 @@ namespace UnityEngine
 		internal static int pendingScene = -1;
 		internal static int frame;
 		internal static float fixedClock;
+		static bool inFrame;
+		static ExceptionDispatchInfo failure;	// the frame's first script exception
 		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
 		/// <summary>The script's method of that name, private ones included, the most derived class's first.</summary>
@@ -41,7 +44,24 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Calls the message if the component has it; a script's exception comes out as it is.</summary>
+		/// <summary>
+		/// A script's code. During a frame its exception ends only that code, as in Unity, and the frame
+		/// throws the first one when it is over; outside a frame it comes out at once.
+		/// </summary>
+		static object Script(Func<object> code)
+		{
+			if (!inFrame)
+				return code();
+			try {
+				return code();
+			} catch (Exception e) {
+				if (failure == null)
+					failure = ExceptionDispatchInfo.Capture(e);
+				return null;
+			}
+		}
+
+		/// <summary>Calls the message if the component has it.</summary>
 		internal static bool Call(Component c, string name, object value = null)
 		{
 			MethodInfo m = Method(c.GetType(), name);
@@ -49,7 +69,7 @@ namespace UnityEngine
 				return false;
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].HasDefaultValue ? ps[0].DefaultValue : null) };
-			object result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
+			object result = Script(() => m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null));
 			if (result is IEnumerator && c is MonoBehaviour)
 				((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
 			return true;
@@ -200,11 +220,11 @@ namespace UnityEngine
 			return value;
 		}
 
-		/// <summary>Runs the routine to its next yield and notes what it waits for.</summary>
+		/// <summary>Runs the routine to its next yield and notes what it waits for; one that throws ends.</summary>
 		internal static void Advance(Coroutine c)
 		{
 			c.frame = frame;
-			if (!c.routine.MoveNext()) {
+			if (!(bool)(Script(() => c.routine.MoveNext()) ?? false)) {
 				routines.Remove(c);
 				return;
 			}
@@ -266,6 +286,19 @@ namespace UnityEngine
 		}
 
 		internal static void Frame(float seconds)
+		{
+			failure = null;
+			inFrame = true;
+			try {
+				Step(seconds);
+			} finally {
+				inFrame = false;
+			}
+			if (failure != null)
+				failure.Throw();
+		}
+
+		static void Step(float seconds)
 		{
 			frame++;
 			Time.unscaledDeltaTime = seconds;
