@@ -39,7 +39,7 @@ public class BoatControl : BaseVehicle {
 		// Any existing rigidbody is replaced so mass, drag and centre of mass always come from
 		// these fields.
 		if (rigidbody)
-			Destroy(rigidbody);
+			DestroyImmediate(rigidbody);
 
 		gameObject.AddComponent<Rigidbody> ();
 		rigidbody.mass = mass;
@@ -164,7 +164,7 @@ public class BoatControl : BaseVehicle {
 
 	public override bool MostlyStopped ()
 	{
-		return Vector3.Dot(rigidbody.velocity, transform.forward) <= minParkingSpeed;
+		return Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.forward)) <= minParkingSpeed;
 	}
 
 	public override void ResumeFromContinue ()

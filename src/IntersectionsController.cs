@@ -175,8 +175,7 @@ public class IntersectionsController: SingletonBehaviour<IntersectionsController
     }
 
     /// <summary>
-    /// Returns the two intersections bounding the player's segment in travel order; the list stays
-    /// empty if the angle is not matched.
+    /// Returns the two intersections bounding the player's segment in travel order.
     /// </summary>
     public List<Intersection> PlayerPosition(Transform playerPosition)
     {
@@ -236,7 +235,7 @@ public class IntersectionsController: SingletonBehaviour<IntersectionsController
             }
         }
         //Backwards
-        else if (playerDirection >= 135f && playerDirection < 180f)
+        else if (playerDirection >= 135f && playerDirection <= 180f)
         {
             if (directionCondition1)
             {

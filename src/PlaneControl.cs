@@ -126,6 +126,7 @@ public class PlaneControl : BaseVehicle {
 			}
 			if(maxRangeBlocker != null  && Vector3.Distance(transform.position, maxRangeBlocker.mapCenterOffset) > maxRangeBlocker.maxRange){
 				fuel = Mathf.Clamp01(fuel - Time.deltaTime * 0.07f);
+				currentFuelTime -= Time.deltaTime * 0.07f * fuelTime;
 			}
 			if(fuel < 0.2f){
 				SingletonBehaviour<GUIController>.instance.progressBar.SetActive(true);
@@ -147,7 +148,7 @@ public class PlaneControl : BaseVehicle {
 			desiredThrotle = Mathf.Clamp(desiredThrotle, ((minThrotle + maxThrotle) / 2f - minThrotle + (minThrotle + maxThrotle) / 2f) * 0.4f, float.PositiveInfinity);
 		}
 
-		throtle = Mathf.Lerp(throtle, desiredThrotle, Time.deltaTime * 0.5f * (lastThrotle < throtle ? acceleration : 1));
+		throtle = Mathf.Lerp(throtle, desiredThrotle, Time.deltaTime * 0.5f * (throtle < desiredThrotle ? acceleration : 1));
 
 		if(fuelRunOut){
 			throtle = 0;
@@ -342,17 +343,18 @@ public class PlaneControl : BaseVehicle {
     }
 
     IEnumerator ResetTrails(){
-		float tempTime = 0;
+		var tempTimes = new List<float>();
 		var allTrails = GetComponentsInChildren<TrailRenderer>();
 		foreach(var t in allTrails){
-			tempTime = t.time;
+			tempTimes.Add(t.time);
 			t.time = -1;
 		}
 
 		yield return new WaitForEndOfFrame();
 		allTrails = GetComponentsInChildren<TrailRenderer>();
+		int i = 0;
 		foreach(var t in allTrails){
-			t.time = tempTime;
+			t.time = tempTimes[i++];
 		}
 	}
 

@@ -86,6 +86,12 @@ public class PlayTests : GameTest
 		Assert.True(boat.forward.x > 0.2f);
 		Run("lift 1", "touch 0 1100 100", "frames 90");
 		Assert.True(Vehicle.speed < 0);
+
+		// A boat built with a rigidbody of its own has it replaced by one with the boat's mass.
+		Start(Types.boats);
+		Find("Player boat 0").AddComponent<Rigidbody>();
+		Run("tap Car 0", "tap Level 01", "frames 1");
+		Assert.Equal(3000, Vehicle.rigidbody.mass);
 	}
 
 	[Fact]
@@ -277,6 +283,12 @@ public class PlayTests : GameTest
 		Run("send GUI UseContinue1", "frames 15");
 		Assert.InRange(plane.fuel, 0.45f, 0.6f);
 		Assert.False(Shown("panelContinue"));
+
+		// Beyond the map's range 7 % of the tank a second burns on top of the time: 1 s of 60 leaves 91 %.
+		Start(Types.planes);
+		Game.GetComponent<MaxRangeBlocker>().maxRange = 1;
+		Run("tap Car 0", "tap Level 01", "frames 31");
+		Assert.InRange(Vehicle.GetComponent<PlaneControl>().fuel, 0.9f, 0.92f);
 	}
 
 	[Fact]
