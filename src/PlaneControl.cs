@@ -61,8 +61,6 @@ public class PlaneControl : BaseVehicle {
 	private float forwardAngle;
 	public float fallingSpeed;
 
-	private float lastThrotle;
-
 	private Vector3 refDamp;
 	private float landingStartSpeed;
 
@@ -92,7 +90,6 @@ public class PlaneControl : BaseVehicle {
 
 		SetStartThrotle(throtle);
 		currentFuelTime = fuelTime;
-		lastThrotle = throtle;
 		// FixedUpdate may steer before the first Update sets the heading point: straight ahead.
 		virtualHeadingPoint = transform.position + transform.forward * 30;
 	}
@@ -106,8 +103,6 @@ public class PlaneControl : BaseVehicle {
 	
 	// Update is called once per frame
 	void Update () {
-		lastThrotle = throtle;
-
 		if(dead){ return;	}
 		if(SingletonBehaviour<GameManager>.instance.gameEnded){ SingletonBehaviour<GUIController>.instance.progressBar.SetActive(false);}
 		else{
@@ -351,7 +346,6 @@ public class PlaneControl : BaseVehicle {
 		}
 
 		yield return new WaitForEndOfFrame();
-		allTrails = GetComponentsInChildren<TrailRenderer>();
 		int i = 0;
 		foreach(var t in allTrails){
 			t.time = tempTimes[i++];
