@@ -370,6 +370,7 @@ public class PlaneControl : BaseVehicle {
 		transform.position = rigidbody.position;
 		transform.forward = SingletonBehaviour<ParkingArea>.instance.CurrentCheckpoint().forward;
         virtualHeadingPoint = transform.position + Quaternion.LookRotation(transform.forward, Vector3.up) * headingPointOffset +  transform.forward * 30;
+		forwardOffset = transform.forward * 30;
         SingletonBehaviour<VehicleManager>.instance.playerCamera.ResetCameraPosition();
         throtle = maxThrotle;
 		SingletonBehaviour<TouchSteering>.instance.SetMotorPositionToPlane();

@@ -116,6 +116,9 @@ public class PlayTests : GameTest
 		Assert.Equal(1, plane.fuel);
 		Assert.Equal("01/03", Checkpoints);
 		Assert.Equal(new Vector3(0, 11, 10), plane.transform.position);
+		// It flies on towards checkpoint 2, not back round to its heading before the crash.
+		Run("frames 40");
+		Assert.True(Mathf.Abs(plane.transform.position.x) < 1, "off course at " + plane.transform.position);
 	}
 
 	[Fact]
