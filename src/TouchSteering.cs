@@ -86,8 +86,8 @@ public class TouchSteering : SingletonBehaviour<TouchSteering> {
 
 		headingPointOffset = new Vector3(Mathf.Clamp(drag.x / (Screen.width * 0.25f), -1, 1), Mathf.Clamp(drag.y / (Screen.height * 0.25f), -1, 1), 0);
 
-		// 5 leaves the steering as it is.
-		float sensitivity = settings.sensitivity / 5f;
+		// 5 leaves the steering as it is; 0 still steers, at a sixth.
+		float sensitivity = (settings.sensitivity + 1) / 6f;
 		if (settings.wheelSteering) {
 			steerValue = Mathf.Clamp(headingPointOffset.x * sensitivity, -1, 1);
 		} else if (settings.buttonSteering) {

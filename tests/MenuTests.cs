@@ -98,6 +98,9 @@ public class MenuTests : GameTest
 		Run("send GUI LeaveSettings");
 		Assert.True(Shown("panelChooseRide"));
 		Assert.False(Shown("panelSettings"));
+		// The lowest sensitivity still steers, if slowly.
+		Run("tap Car 0", "tap Level 01", "hold Turn right", "frames 30");
+		Assert.True(TouchSteering.instance.steerValue > 0.3f);
 	}
 
 	[Fact]
