@@ -450,6 +450,9 @@ public class GUIController : SingletonBehaviour<GUIController>
                 levels[i].lockSprite.SetActive(true);
                 if (levels[i].parent.transform.GetChild(1).FindChild("Door"))
                     levels[i].parent.transform.GetChild(1).FindChild("Door").gameObject.SetActive(false);
+                levels[i].score.text = "0";
+                foreach (UISprite star in levels[i].stars)
+                    star.enabled = false;
             }
         }
 	}

@@ -66,13 +66,17 @@ public class MenuTests : GameTest
 	{
 		Start();
 		Game.levelScores[0][1] = Game.levelStars[0][1] = 2;
-		Run("tap Car 0");
+		Game.levelsUnlocked[1][2] = 1;
+		Game.levelScores[1][2] = Game.levelStars[1][2] = 3;
+		Run("tap Car 1", "key Escape", "frames 1", "tap Car 0");
 		Assert.False(Child("Level 01", "Info/Lock").gameObject.activeSelf);
 		Assert.True(Child("Level 01", "Info/Door").gameObject.activeSelf);
 		Assert.Equal("2", Child("Level 01", "Info/Label - score").GetComponent<UILabel>().text);
 		Assert.Equal(new[] { true, true, false }, Child("Level 01", "Info/Stars").GetComponentsInChildren<UISprite>().Select(s => s.enabled));
 		Assert.True(Child("Level 02", "Info/Lock").gameObject.activeSelf);
 		Assert.False(Child("Level 02", "Info/Door").gameObject.activeSelf);
+		Assert.Equal("0", Child("Level 02", "Info/Label - score").GetComponent<UILabel>().text);
+		Assert.DoesNotContain(true, Child("Level 02", "Info/Stars").GetComponentsInChildren<UISprite>().Select(s => s.enabled));
 		Run("tap Level 02");
 		Assert.False(Game.inGame);
 		Assert.True(Shown("panelLevels"));
